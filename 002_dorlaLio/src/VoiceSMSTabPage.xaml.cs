@@ -4,6 +4,7 @@ using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using System.Diagnostics;
+using Switch = Xamarin.Forms.Switch;
 using System.Collections.ObjectModel;
 using DevExpress.Mobile.DataGrid;
 using DevExpress.Data;

@@ -21,14 +21,14 @@ namespace dorlaLio
 
             // Label width is parent width minus 60, which keeps it clear of the switch placed at
             // Width-55.
-            relativeLayout.Children.Add(View: lblEmpType,
+            relativeLayout.Children.Add(view: lblEmpType,
                Constraint.Constant(5),
                Constraint.Constant(5),
                Constraint.RelativeToParent((p) => { return p.Width - 60; }),
                Constraint.Constant(30));
             // Status starts at y=30, directly under the 30-high type label. Both stack in the left
             // column.
-            relativeLayout.Children.Add(View: lblStatus,
+            relativeLayout.Children.Add(view: lblStatus,
            Constraint.Constant(5),
            Constraint.Constant(30),
            Constraint.RelativeToParent((p) => { return p.Width - 60; }),
@@ -36,7 +36,7 @@ namespace dorlaLio
  
             // A 50-wide switch at Width-55 ends 5 units from the right edge, matching the 5-unit
             // left margin.
-            relativeLayout.Children.Add(View: switchEnabled,
+            relativeLayout.Children.Add(view: switchEnabled,
                 Constraint.RelativeToParent((p) => { return p.Width - 55; }),
                 Constraint.Constant(5),
                 Constraint.Constant(50),

@@ -2,7 +2,7 @@ using GalaSoft.MvvmLight.Ioc;
 using GalaSoft.MvvmLight;
 using LanlaNex.ServiceInterface;
 using LanlaNex.ServiceImplementation;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace LanlaNex.Design
 {
@@ -15,7 +15,7 @@ namespace LanlaNex.Design
         public ViewListener()
         {
             // Use SimpleIoc as the IoCProvider
-            ServiceLocator.SetLocatorProvider(() => SimpleIoc.Default);
+            ServiceLocator.SetLocatorProvider(() => new SimpleIocServiceLocator(SimpleIoc.Default));
             SimpleIoc.Default.Register<IDataEncrypt, DataEncryptService>();
             SimpleIoc.Default.Register<IRsaKey, RsaKeyService>();
             SimpleIoc.Default.Register<ViewModel>();
