@@ -10,6 +10,15 @@ namespace dorlaLio
 
         public static string Url = "http://api.service.example/api/";
 
+        /// <summary>
+        /// The payment gateway: where its RSA key and its transaction form are posted, and this
+        /// merchant's access code and id.
+        /// </summary>
+        public static string PaymentRsaKeyUrl = "https://gateway.service.example/getRSAKey";
+        public static string PaymentTransactionUrl = "https://gateway.service.example/transaction";
+        public static string PaymentAccessCode = "";
+        public static string PaymentMerchantId = "";
+
         public static string WebUrl = "http://files.service.example/ImagesUploads";
         public static string Username = "Xamarin";
 		public static string Password = "YOUR_PASSWORD";

@@ -13,8 +13,7 @@ namespace dorlaLio
 
         public TodoItemDatabase()
         {
-            string folder = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
-            Directory.CreateDirectory(folder);
+            string folder = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create);
             database = new SQLiteConnection(Path.Combine(folder, "TodoSQLite.db3"));
             database.CreateTable<User>();
             database.CreateTable<Defaults>();
