@@ -114,7 +114,8 @@ namespace dorlaLio.Tests
         public App LogIn(bool remember = true)
         {
             App app = Start();
-            Activation(app, "IDoSwitch");
+            if (Shown is ActivationPage)
+                Activation(app, "IDoSwitch");
             var login = WaitFor<LoginPage>();
             Named<Entry>(login, "agentcodeEntry").Text = "AG001";
             Named<Entry>(login, "usernameEntry").Text = "admin";
