@@ -94,7 +94,9 @@ namespace ServerStandIn
             data = seed;
         }
 
-        static IResult Quoted(string text) => Results.Text(JsonSerializer.Serialize(text), "application/json");
+        static readonly JsonSerializerOptions relaxed = new() { Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
+
+        static IResult Quoted(string text) => Results.Text(JsonSerializer.Serialize(text, relaxed), "application/json");
 
         static List<string> Split(string text, char separator) =>
             (text ?? "").Split(separator, StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries).ToList();

@@ -106,6 +106,14 @@ namespace dorlaLio.Tests
 
         public static void Tap(Element page, string button) => Named<Button>(page, button).SendClicked();
 
+        public static void TapText(Element page, string text) => All<Button>(page).First(b => b.Text == text).SendClicked();
+
+        /// <summary>Runs the phone until the condition holds, failing with the alerts shown so far.</summary>
+        public static void Until(Func<bool> condition, string what)
+        {
+            Assert.True(Phone.RunUntil(condition), what + "; alerts: " + string.Join(" | ", Phone.Alerts));
+        }
+
         public static void Toolbar(Page page, string text) => ((IMenuItemController)page.ToolbarItems.First(t => t.Text == text)).Activate();
 
         public static IEnumerable<T> All<T>(Element root) => ((IElementController)root).Descendants().OfType<T>();
@@ -132,6 +140,61 @@ namespace dorlaLio.Tests
             Named<Switch>(page, choice).IsToggled = true;
             Tap(page, "LoginButton");
         }
+
+        public static T Await<T>(System.Threading.Tasks.Task<T> task)
+        {
+            Assert.True(Phone.RunUntil(() => task.IsCompleted), "call did not finish");
+            return task.Result;
+        }
+
+        /// <summary>The first invitation page: turns on the given types and source, then Next.</summary>
+        public static void Invite(string[] types, string source)
+        {
+            Main.NavigateTo(new belvoMextionFirstPage());
+            var first = WaitFor<belvoMextionFirstPage>();
+            foreach (string type in new[] { "SMSSwitch", "VoiceSwitch", "EmailSwitch" })
+                Named<Switch>(first, type).IsToggled = types.Contains(type);
+            Named<Switch>(first, source).IsToggled = true;
+            Tap(first, "NextButton");
+        }
+
+        /// <summary>The tab page of the given type inside the tabbed page now shown.</summary>
+        public static T Tab<T>() where T : Page
+        {
+            var tabs = (TabbedPage)Shown;
+            return tabs.Children.Cast<NavigationPage>().Select(n => n.CurrentPage).OfType<T>().Single();
+        }
+
+        /// <summary>Category page: a new category name, then Next to the message page.</summary>
+        public static void NewCategory(string name)
+        {
+            var categories = WaitFor<belvoMextionContactsCBookPage>();
+            Named<Entry>(categories, "NewCategoryEntry").Text = name;
+            Tap(categories, "NextButton");
+            WaitFor<belvoMextionThirdPage>();
+        }
+
+        public static void Message(string text)
+        {
+            var message = Tab<TextSMS3TabPage>();
+            Named<Editor>(message, "MessageEntry").Text = text;
+            Tap(message, "NextButton");
+        }
+
+        /// <summary>Final page: waits for the balance, picks the first sender id when asked, sends.</summary>
+        public static belvoMextionFinalPage Send(string expectedAlert, bool pickSender = true)
+        {
+            var final = WaitFor<belvoMextionFinalPage>();
+            Until(() => pickSender ? Named<Picker>(final, "SenderIdPicker").Items.Count > 0 : Named<Label>(final, "VoiceSMSReqLabel").Text != "", "balance loaded");
+            if (pickSender)
+                Named<Picker>(final, "SenderIdPicker").SelectedIndex = 0;
+            Tap(final, "NextButton");
+            WaitAlert(expectedAlert);
+            WaitFor<HomePage>();
+            return final;
+        }
+
+        public static bool Loading => ((Acr.UserDialogs.UserDialogs)Acr.UserDialogs.UserDialogs.Instance).IsLoading;
 
         public static NewMainPagePage Main => (NewMainPagePage)Application.Current.MainPage;
     }
