@@ -194,6 +194,29 @@ namespace dorlaLio.Tests
             return final;
         }
 
+        /// <summary>Sends a text SMS to typed numbers, now or scheduled for tomorrow, through the pages.</summary>
+        public static void SendTyped(bool schedule, params string[] numbers)
+        {
+            Invite(new[] { "SMSSwitch" }, "ByTypeNumbersSwitch");
+            var typed = WaitFor<TextSMSTypePage>();
+            foreach (string number in numbers)
+            {
+                Toolbar(typed, "New");
+                Named<Entry>(typed, "EnteredName").Text = number;
+                TapText(typed, "OK");
+            }
+            Tap(typed, "NextButton");
+            NewCategory("Typed");
+            Message("Hello from the tests");
+            if (schedule)
+            {
+                var final = WaitFor<belvoMextionFinalPage>();
+                Named<Switch>(final, "ScheduleSwitch").IsToggled = true;
+                Named<DatePicker>(final, "ScheduleDatePicker").Date = DateTime.Today.AddDays(1);
+            }
+            Send("Text SMS messages send successfully");
+        }
+
         public static bool Loading => ((Acr.UserDialogs.UserDialogs)Acr.UserDialogs.UserDialogs.Instance).IsLoading;
 
         public static NewMainPagePage Main => (NewMainPagePage)Application.Current.MainPage;

@@ -1,0 +1,60 @@
+using System;
+using PhoneHost;
+using Xamarin.Forms;
+using Xunit;
+
+namespace dorlaLio.Tests
+{
+    /// <summary>The rules that the jobs rest on.</summary>
+    public class RulesTests
+    {
+        [Fact]
+        public void ValidateMobile_StripsTheCountryCodeAndWantsTenCharacters()
+        {
+            Assert.True(Constants.Validate_Mobile("+919876543210"));
+            Assert.True(Constants.Validate_Mobile("9876543210"));
+            Assert.False(Constants.Validate_Mobile("919876543210"));
+            Assert.False(Constants.Validate_Mobile("+9198765"));
+            Assert.True(Constants.Validate_Email("a@b.in"));
+            Assert.False(Constants.Validate_Email("a.b.in"));
+        }
+
+        [Fact]
+        public void GetDate_ReadsDayMonthYear()
+        {
+            Assert.Equal(new DateTime(2021, 3, 5), Constants.GetDate("5-3-2021"));
+            Assert.Throws<IndexOutOfRangeException>(() => Constants.GetDate("5/3/2021"));
+        }
+
+        [Fact]
+        public void FinalPage_RefusesASendWithTooFewCredits()
+        {
+            using (var phone = new Harness())
+            {
+                phone.Start();
+                Harness.Activation(null, "IDoNotSwitch");
+                var mobile = Harness.WaitFor<Activation2Page>();
+                Harness.Named<Entry>(mobile, "MobileEntry").Text = "9000000002";
+                Harness.Tap(mobile, "NextButton");
+                var activate = Harness.WaitFor<Activation3Page>();
+                Harness.Named<Entry>(activate, "MobileEntry").Text = Constants.OTP;
+                Harness.Tap(activate, "NextButton");
+                Harness.WaitFor<HomePage>();
+
+                Harness.Invite(new[] { "SMSSwitch" }, "ByTypeNumbersSwitch");
+                var typed = Harness.WaitFor<TextSMSTypePage>();
+                Harness.Toolbar(typed, "New");
+                Harness.Named<Entry>(typed, "EnteredName").Text = "919811122233";
+                Harness.TapText(typed, "OK");
+                Harness.Tap(typed, "NextButton");
+                Harness.NewCategory("Friends");
+                Harness.Message("Hello");
+                var final = Harness.WaitFor<belvoMextionFinalPage>();
+                Harness.Until(() => Harness.Named<Label>(final, "TextSMSAvailLabel").Text == "0", "balance loaded");
+                Harness.Tap(final, "NextButton");
+                Harness.WaitAlert("In sufficient Text SMS credits in your account, need to buy to proceed");
+                Assert.IsType<belvoMextionFinalPage>(Harness.Shown);
+            }
+        }
+    }
+}
