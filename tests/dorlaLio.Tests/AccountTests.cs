@@ -26,7 +26,7 @@ namespace dorlaLio.Tests
                 Harness.Named<Switch>(first, "IDoNotSwitch").IsToggled = false;
                 Harness.Tap(first, "LoginButton");
                 Harness.WaitAlert("Option not selected");
-                Harness.Activation(null, "IDoNotSwitch");
+                Harness.Activation("IDoNotSwitch");
 
                 var mobile = Harness.WaitFor<Activation2Page>();
                 Harness.Tap(mobile, "NextButton");
@@ -55,7 +55,7 @@ namespace dorlaLio.Tests
             using (var phone = new Harness())
             {
                 phone.Start();
-                Harness.Activation(null, "IDoNotSwitch");
+                Harness.Activation("IDoNotSwitch");
                 var mobile = Harness.WaitFor<Activation2Page>();
                 Harness.Named<Entry>(mobile, "MobileEntry").Text = "9876543210";
                 Harness.Tap(mobile, "NextButton");
@@ -70,7 +70,7 @@ namespace dorlaLio.Tests
             using (var phone = new Harness())
             {
                 phone.Start();
-                Harness.Activation(null, "IDoSwitch");
+                Harness.Activation("IDoSwitch");
                 var login = Harness.WaitFor<LoginPage>();
                 var forgot = Harness.Named<StackLayout>(login, "ForgotLayout");
                 ((TapGestureRecognizer)forgot.GestureRecognizers[0]).SendTapped(forgot);
@@ -96,7 +96,7 @@ namespace dorlaLio.Tests
             using (var phone = new Harness())
             {
                 phone.Start();
-                Harness.Activation(null, "IDoSwitch");
+                Harness.Activation("IDoSwitch");
                 var login = Harness.WaitFor<LoginPage>();
                 Harness.Named<Entry>(login, "agentcodeEntry").Text = "AG001";
                 Harness.Named<Entry>(login, "usernameEntry").Text = "admin";

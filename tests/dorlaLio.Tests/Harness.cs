@@ -123,7 +123,7 @@ namespace dorlaLio.Tests
         {
             App app = Start();
             if (Shown is ActivationPage)
-                Activation(app, "IDoSwitch");
+                Activation("IDoSwitch");
             var login = WaitFor<LoginPage>();
             Named<Entry>(login, "agentcodeEntry").Text = "AG001";
             Named<Entry>(login, "usernameEntry").Text = "admin";
@@ -134,7 +134,7 @@ namespace dorlaLio.Tests
             return app;
         }
 
-        public static void Activation(App app, string choice)
+        public static void Activation(string choice)
         {
             var page = WaitFor<ActivationPage>();
             Named<Switch>(page, choice).IsToggled = true;
@@ -194,10 +194,10 @@ namespace dorlaLio.Tests
             return final;
         }
 
-        /// <summary>Sends a text SMS to typed numbers, now or scheduled for tomorrow, through the pages.</summary>
-        public static void SendTyped(bool schedule, params string[] numbers)
+        /// <summary>Invites by typed numbers: adds each number by hand on TextSMSTypePage, then Next.</summary>
+        public static void TypeNumbers(string[] types, params string[] numbers)
         {
-            Invite(new[] { "SMSSwitch" }, "ByTypeNumbersSwitch");
+            Invite(types, "ByTypeNumbersSwitch");
             var typed = WaitFor<TextSMSTypePage>();
             foreach (string number in numbers)
             {
@@ -206,6 +206,26 @@ namespace dorlaLio.Tests
                 TapText(typed, "OK");
             }
             Tap(typed, "NextButton");
+        }
+
+        /// <summary>Activates a new mobile from ActivationPage with the OTP that the server sent, ending logged in.</summary>
+        public void ActivateNewMobile(string mobile)
+        {
+            Start();
+            Activation("IDoNotSwitch");
+            var mobilePage = WaitFor<Activation2Page>();
+            Named<Entry>(mobilePage, "MobileEntry").Text = mobile;
+            Tap(mobilePage, "NextButton");
+            var activate = WaitFor<Activation3Page>();
+            Named<Entry>(activate, "MobileEntry").Text = Constants.OTP;
+            Tap(activate, "NextButton");
+            WaitFor<HomePage>();
+        }
+
+        /// <summary>Sends a text SMS to typed numbers, now or scheduled for tomorrow, through the pages.</summary>
+        public static void SendTyped(bool schedule, params string[] numbers)
+        {
+            TypeNumbers(new[] { "SMSSwitch" }, numbers);
             NewCategory("Typed");
             Message("Hello from the tests");
             if (schedule)

@@ -229,12 +229,7 @@ namespace dorlaLio.Tests
             using (var phone = new Harness())
             {
                 phone.LogIn();
-                Harness.Invite(new[] { "VoiceSwitch" }, "ByTypeNumbersSwitch");
-                var typed = Harness.WaitFor<TextSMSTypePage>();
-                Harness.Toolbar(typed, "New");
-                Harness.Named<Entry>(typed, "EnteredName").Text = "919811122244";
-                Harness.TapText(typed, "OK");
-                Harness.Tap(typed, "NextButton");
+                Harness.TypeNumbers(new[] { "VoiceSwitch" }, "919811122244");
                 Harness.NewCategory("Callers");
 
                 var voice = Harness.Tab<VoiceSMS3TabPage>();

@@ -31,22 +31,8 @@ namespace dorlaLio.Tests
         {
             using (var phone = new Harness())
             {
-                phone.Start();
-                Harness.Activation(null, "IDoNotSwitch");
-                var mobile = Harness.WaitFor<Activation2Page>();
-                Harness.Named<Entry>(mobile, "MobileEntry").Text = "9000000002";
-                Harness.Tap(mobile, "NextButton");
-                var activate = Harness.WaitFor<Activation3Page>();
-                Harness.Named<Entry>(activate, "MobileEntry").Text = Constants.OTP;
-                Harness.Tap(activate, "NextButton");
-                Harness.WaitFor<HomePage>();
-
-                Harness.Invite(new[] { "SMSSwitch" }, "ByTypeNumbersSwitch");
-                var typed = Harness.WaitFor<TextSMSTypePage>();
-                Harness.Toolbar(typed, "New");
-                Harness.Named<Entry>(typed, "EnteredName").Text = "919811122233";
-                Harness.TapText(typed, "OK");
-                Harness.Tap(typed, "NextButton");
+                phone.ActivateNewMobile("9000000002");
+                Harness.TypeNumbers(new[] { "SMSSwitch" }, "919811122233");
                 Harness.NewCategory("Friends");
                 Harness.Message("Hello");
                 var final = Harness.WaitFor<belvoMextionFinalPage>();
