@@ -244,14 +244,24 @@ namespace dorlaLio.Tests
                 Assert.Equal("Duration: 1", Harness.Named<Label>(voice, "AudioDurationLabel").Text);
                 Assert.Equal(1, Devices.WavSeconds(File.ReadAllBytes(Constants.RecordAudioFile)));
                 Harness.Tap(voice, "PlayButton");
+                string recorded = Constants.RecordAudioFile;
+                Harness.Named<Switch>(voice, "BrowseSwitch").IsToggled = true;
+                Assert.False(Harness.Named<Switch>(voice, "RecordSwitch").IsToggled);
+                Environment.SetEnvironmentVariable(Plugin.FilePicker.FilePickerImplementation.PickFileVariable, recorded);
+                Harness.Tap(voice, "BrowseButton");
+                Harness.Until(() => Constants.RecordAudioFile != recorded, "browsed file kept");
+                Environment.SetEnvironmentVariable(Plugin.FilePicker.FilePickerImplementation.PickFileVariable, null);
+                Assert.Equal(File.ReadAllBytes(recorded), File.ReadAllBytes(Constants.RecordAudioFile));
                 Harness.Tap(voice, "NextButton");
 
                 var final = Harness.WaitFor<belvoMextionFinalPage>();
                 Assert.True(Phone.RunUntil(() => Harness.Named<Label>(final, "VoiceSMSAvailLabel").Text == "50"));
                 Assert.Equal("1", Harness.Named<Label>(final, "VoiceSMSReqLabel").Text);
+                string audio = Path.GetFileName(Constants.RecordAudioFile);
                 Harness.Send("Voice SMS messages send successfully", pickSender: false);
                 var sent = LastSent();
-                Assert.Equal(Path.GetFileName(Harness.Await(App.TodoManager.GetSMS_CampaignSentAsync(1)).Last().SenderID), sent.SenderID);
+                Assert.Equal(audio, sent.SenderID);
+                Assert.Equal(new[] { "919811122244 Send" }, Numbers(sent));
                 Assert.Equal("49|1", Harness.Await(App.TodoManager.GetVoiceBalanceAsync(1)).Trim('"'));
             }
         }
