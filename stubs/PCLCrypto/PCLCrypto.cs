@@ -12,7 +12,6 @@ namespace PCLCrypto
 
     public interface ICryptographicKey
     {
-        int KeySize { get; }
     }
 
     public static class WinRTCrypto
@@ -69,7 +68,5 @@ namespace PCLCrypto
         {
             Rsa = rsa;
         }
-
-        public int KeySize => Rsa.KeySize;
     }
 }

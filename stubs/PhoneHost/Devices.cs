@@ -108,7 +108,11 @@ namespace PhoneHost
 
     class AudioPlayer : IPlayAudio
     {
-        public string PlayAudioTrack(byte[] audio) => Devices.SaveAudio(audio, Devices.WavSeconds(audio) > 0 ? ".wav" : ".mp3") + "|" + Devices.WavSeconds(audio);
+        public string PlayAudioTrack(byte[] audio)
+        {
+            int seconds = Devices.WavSeconds(audio);
+            return Devices.SaveAudio(audio, seconds > 0 ? ".wav" : ".mp3") + "|" + seconds;
+        }
 
         public Task StartAsync(string path)
         {
