@@ -28,20 +28,15 @@ namespace dorlaLio.Tests
                 Harness.WaitAlert("Option not selected");
                 Harness.Activation("IDoNotSwitch");
 
-                var mobile = Harness.WaitFor<Activation2Page>();
-                Harness.Tap(mobile, "NextButton");
+                Harness.EnterMobile("");
                 Harness.WaitAlert("Mobile Number not entered");
-                Harness.Named<Entry>(mobile, "MobileEntry").Text = "9000000001";
-                Harness.Tap(mobile, "NextButton");
+                Harness.EnterMobile("9000000001");
                 string otp = Otp();
                 Assert.Matches("^[0-9]{6}$", otp);
 
-                var activate = Harness.WaitFor<Activation3Page>();
-                Harness.Named<Entry>(activate, "MobileEntry").Text = "000000" == otp ? "111111" : "000000";
-                Harness.Tap(activate, "NextButton");
+                Harness.EnterOtp("000000" == otp ? "111111" : "000000");
                 Harness.WaitAlert("Enter valid OTP.");
-                Harness.Named<Entry>(activate, "MobileEntry").Text = otp;
-                Harness.Tap(activate, "NextButton");
+                Harness.EnterOtp(otp);
 
                 Harness.WaitFor<HomePage>();
                 Assert.Equal("919000000001", Constants.UserInfo.MobileNumber);
@@ -56,9 +51,7 @@ namespace dorlaLio.Tests
             {
                 phone.Start();
                 Harness.Activation("IDoNotSwitch");
-                var mobile = Harness.WaitFor<Activation2Page>();
-                Harness.Named<Entry>(mobile, "MobileEntry").Text = "9876543210";
-                Harness.Tap(mobile, "NextButton");
+                Harness.EnterMobile("9876543210");
                 Harness.WaitAlert("belvoMex activated for this mobile number. Enter login credentials.");
                 Harness.WaitFor<LoginPage>();
             }
@@ -76,13 +69,8 @@ namespace dorlaLio.Tests
                 ((TapGestureRecognizer)forgot.GestureRecognizers[0]).SendTapped(forgot);
                 Assert.True(Constants.IsForgot);
 
-                var mobile = Harness.WaitFor<Activation2Page>();
-                Harness.Named<Entry>(mobile, "MobileEntry").Text = "9876543210";
-                Harness.Tap(mobile, "NextButton");
-                string otp = Otp();
-                var activate = Harness.WaitFor<Activation3Page>();
-                Harness.Named<Entry>(activate, "MobileEntry").Text = otp;
-                Harness.Tap(activate, "NextButton");
+                Harness.EnterMobile("9876543210");
+                Harness.EnterOtp(Otp());
 
                 Harness.WaitFor<HomePage>();
                 Assert.Equal("AG001", Constants.AgentCode);

@@ -213,13 +213,26 @@ namespace dorlaLio.Tests
         {
             Start();
             Activation("IDoNotSwitch");
-            var mobilePage = WaitFor<Activation2Page>();
-            Named<Entry>(mobilePage, "MobileEntry").Text = mobile;
-            Tap(mobilePage, "NextButton");
-            var activate = WaitFor<Activation3Page>();
-            Named<Entry>(activate, "MobileEntry").Text = Constants.OTP;
-            Tap(activate, "NextButton");
+            EnterMobile(mobile);
+            WaitFor<Activation3Page>();
+            EnterOtp(Constants.OTP);
             WaitFor<HomePage>();
+        }
+
+        /// <summary>Activation2Page: types the mobile and taps Next.</summary>
+        public static void EnterMobile(string mobile)
+        {
+            var page = WaitFor<Activation2Page>();
+            Named<Entry>(page, "MobileEntry").Text = mobile;
+            Tap(page, "NextButton");
+        }
+
+        /// <summary>Activation3Page: types the OTP and taps Activate.</summary>
+        public static void EnterOtp(string otp)
+        {
+            var page = WaitFor<Activation3Page>();
+            Named<Entry>(page, "MobileEntry").Text = otp;
+            Tap(page, "NextButton");
         }
 
         /// <summary>Sends a text SMS to typed numbers, now or scheduled for tomorrow, through the pages.</summary>
