@@ -1,7 +1,7 @@
 // Stand-ins for the phone's devices, registered in DependencyService as a platform project does:
-// the address book (read from the JSON file that PHONE_CONTACTS_FILE names), the microphone
-// (writes a real, silent WAV file as long as the recording lasted), the audio player (keeps the
-// picked audio as a file; playing only prints) and closing the app.
+// the address book (read from the JSON file that PHONE_CONTACTS_FILE names, each contact handed over
+// selected), the microphone (writes a real, silent WAV file as long as the recording lasted), the
+// audio player (keeps the picked audio as a file; playing only prints) and closing the app.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -51,7 +51,9 @@ namespace PhoneHost
             string path = Environment.GetEnvironmentVariable(Devices.ContactsFileVariable);
             if (string.IsNullOrEmpty(path) || !File.Exists(path))
                 return new List<Contact_Mob>();
-            return JsonConvert.DeserializeObject<List<Contact_Mob>>(File.ReadAllText(path)) ?? new List<Contact_Mob>();
+            var contacts = JsonConvert.DeserializeObject<List<Contact_Mob>>(File.ReadAllText(path)) ?? new List<Contact_Mob>();
+            contacts.ForEach(c => c.IsSelect = true);
+            return contacts;
         }
 
         public Task<List<Contact_Mob>> GetContactsAsync(bool refresh) => Task.FromResult(Read());

@@ -77,8 +77,9 @@ namespace dorlaLio.Tests
                 Assert.Single(((TabbedPage)Harness.Shown).Children);
                 var list = Harness.Tab<TextSMSTabPage>();
                 var count = Harness.Named<Label>(list, "ContactsLabel");
-                Assert.Equal("0/3", count.Text);
+                Assert.Equal("2/3", count.Text);
                 Harness.Toolbar(list, "All");
+                Assert.Equal("0/3", count.Text);
                 Harness.Toolbar(list, "All");
                 Assert.Equal("2/3", count.Text);
                 var switches = Harness.All<Switch>(Harness.Named<View>(list, "dgrid")).ToList();
