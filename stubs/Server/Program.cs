@@ -95,6 +95,7 @@ namespace ServerStandIn
         }
 
         static readonly JsonSerializerOptions relaxed = new() { Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
+        static readonly JsonSerializerOptions web = new(JsonSerializerDefaults.Web);
 
         static IResult Quoted(string text) => Results.Text(JsonSerializer.Serialize(text, relaxed), "application/json");
 
@@ -109,8 +110,7 @@ namespace ServerStandIn
         public async Task<IResult> Api(string route, HttpRequest request)
         {
             string body = await new StreamReader(request.Body).ReadToEndAsync();
-            var options = new JsonSerializerOptions(JsonSerializerDefaults.Web);
-            T Body<T>() => JsonSerializer.Deserialize<T>(body, options);
+            T Body<T>() => JsonSerializer.Deserialize<T>(body, web);
             var r = Body<Req>();
             lock (gate)
             {
@@ -250,8 +250,7 @@ namespace ServerStandIn
             int available = voice ? acc.VoiceCredits : acc.SmsCredits;
             if (need > available)
                 return "Insufficient " + kind + " credits: " + need + " needed, " + available + " available.";
-            if (voice) { acc.VoiceCredits -= need; acc.VoiceUsed += need; }
-            else { acc.SmsCredits -= need; acc.SmsUsed += need; }
+            Charge(acc, voice, need);
 
             bool later = d.schtime > DateTime.Now.AddMinutes(1);
             var campaign = new Campaign
@@ -273,6 +272,13 @@ namespace ServerStandIn
             if (category.Length > 2)
                 SaveCategory(acc, d.Emp_ID, category[1], category[2]);
             return "Transaction Successful. " + kind + " campaign " + campaign.Head.CampaignID + (later ? " scheduled." : " sent.");
+        }
+
+        /// <summary>Moves credits from the account's balance to its used count; a negative count refunds.</summary>
+        static void Charge(Account acc, bool voice, int credits)
+        {
+            if (voice) { acc.VoiceCredits -= credits; acc.VoiceUsed += credits; }
+            else { acc.SmsCredits -= credits; acc.SmsUsed += credits; }
         }
 
         void SaveCategory(Account acc, int empId, string key, string names)
@@ -330,8 +336,7 @@ namespace ServerStandIn
             if (campaign == null)
                 return "Campaign " + id + " not found in the outbox.";
             campaigns.Remove(campaign);
-            if (campaign.Voice) { acc.VoiceCredits += campaign.Credits; acc.VoiceUsed -= campaign.Credits; }
-            else { acc.SmsCredits += campaign.Credits; acc.SmsUsed -= campaign.Credits; }
+            Charge(acc, campaign.Voice, -campaign.Credits);
             return "Campaign " + id + " deleted successfully.";
         }
 
