@@ -43,7 +43,7 @@ namespace dorlaLio
 
             // The arguments are the column first, then the row.
             grid.Children.Add(cbCust, 1, 0);
-            grid.Children.Add(countryLbl, 2, 0);
+            grid.Children.Add(countryLbl, 0, 0);
         }
     }
 }

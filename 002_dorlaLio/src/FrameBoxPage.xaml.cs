@@ -46,6 +46,10 @@ namespace dorlaLio
                 RGB = String.Format("{0:X2}-{1:X2}-{2:X2}", (int)(255 * Color.Aqua.R), (int)(255 * Color.Aqua.G), (int)(255 * Color.Aqua.B)),
                 HRGB = String.Format("{0:F2}, {1:F2}, {2:F2}", Color.Aqua.Hue, Color.Aqua.Saturation, Color.Aqua.Luminosity)
             });
+
+            // One framed row for each colour, below the page's own content.
+            foreach (ColorObj colorObj in colorFrameList)
+                ((StackLayout)Content).Children.Add(CreateColorView(colorObj.color, colorObj.name));
         }
 
         /// <summary>

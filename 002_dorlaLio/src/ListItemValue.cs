@@ -5,7 +5,7 @@ using Xamarin.Forms;
 
 namespace dorlaLio
 {
-    public class ListItemValue : IComparable<ListItemValue>
+    public class ListItemValue : IComparable<ListItemValue>, INotifyPropertyChanged
     {
         /// <summary>
         /// Starts with an empty handler, so raising never needs a null check.

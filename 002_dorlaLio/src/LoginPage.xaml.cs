@@ -130,7 +130,7 @@ namespace dorlaLio
             {
                 Constants.Username = user.Agency_Name;
                 Constants.Password = passwordEntry.Text;
-                user.Agency_Code = passwordEntry.Text;
+                user.Agency_Code = agentcodeEntry.Text;
 
                 if (RememberSwitch.IsToggled == true)
                 {
@@ -184,6 +184,9 @@ namespace dorlaLio
             {
                 messageLabel.Text = "Login failed";
                 passwordEntry.Text = string.Empty;
+                // A failed automatic login shows the inputs that the constructor hid, for a retry.
+                foreach (View view in new View[] { rememberGrid, agentcodeLabel, usernameLabel, passwordLabel, agentcodeEntry, usernameEntry, passwordEntry, LoginButton, ForgotLayout })
+                    view.IsVisible = true;
                 (sender as Button).IsEnabled = true;
                 UserDialogs.Instance.HideLoading();
             }

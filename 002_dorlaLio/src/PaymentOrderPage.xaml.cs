@@ -48,10 +48,10 @@ namespace dorlaLio
 			// The amount sent is the figure computed from the price list, since the field cannot
 			// be edited.
 			Payment_OrderRecord.order_amount = Convert.ToDecimal(amountEntry.Text);
-			// An empty credit field leaves that count at its default of zero.
-			if (smscreditsEntry.Text != "") { Payment_OrderRecord.sms_credits = Convert.ToInt32(smscreditsEntry.Text); }
-			if (voicecreditsEntry.Text != "") { Payment_OrderRecord.voice_credits = Convert.ToInt32(voicecreditsEntry.Text); }
-			if (emailcreditsEntry.Text != "") { Payment_OrderRecord.email_credits = Convert.ToInt32(emailcreditsEntry.Text); }
+			// An empty or non-numeric credit field leaves that count at zero.
+			if (smscreditsEntry.Text != "") { Payment_OrderRecord.sms_credits = int.TryParse(smscreditsEntry.Text, out int sms) ? sms : 0; }
+			if (voicecreditsEntry.Text != "") { Payment_OrderRecord.voice_credits = int.TryParse(voicecreditsEntry.Text, out int voice) ? voice : 0; }
+			if (emailcreditsEntry.Text != "") { Payment_OrderRecord.email_credits = int.TryParse(emailcreditsEntry.Text, out int email) ? email : 0; }
 
 			UserDialogs.Instance.ShowLoading("Loading", MaskType.Clear);
 			int orderNo = await App.TodoManager.SavePayOrderAsync(Payment_OrderRecord);
@@ -83,9 +83,9 @@ namespace dorlaLio
 			int smscredits = 0; int voicecredits = 0; int emailcredits = 0;
 			decimal amount;
 			amount = 0;
-			if (smscreditsEntry.Text != "") { smscredits = Convert.ToInt32(smscreditsEntry.Text); }
-			if (voicecreditsEntry.Text != "") { voicecredits = Convert.ToInt32(voicecreditsEntry.Text); }
-			if (emailcreditsEntry.Text != "") { emailcredits = Convert.ToInt32(emailcreditsEntry.Text); }
+			if (smscreditsEntry.Text != "") { int.TryParse(smscreditsEntry.Text, out smscredits); }
+			if (voicecreditsEntry.Text != "") { int.TryParse(voicecreditsEntry.Text, out voicecredits); }
+			if (emailcreditsEntry.Text != "") { int.TryParse(emailcreditsEntry.Text, out emailcredits); }
 
 			// Example: 100 SMS at 0.20, 10 voice at 0.50 and no email give 20 + 5 + 0 = 25.
 			amount = ((smscredits) * (PriceListRecord.SMS_Credit_Val)) + ((voicecredits) * (PriceListRecord.Voice_Credit_Val)) + ((emailcredits) * (PriceListRecord.Email_Credit_Val));

@@ -64,21 +64,19 @@ namespace dorlaLio
 
         async void OnOKButtonClicked(object sender, EventArgs args)
         {
-            if (TemplateRec != null)
+            if (TemplateName.Text == "")
             {
-                if (TemplateName.Text == "")
-                {
-                    await DisplayAlert("", "Template Name not entered", "OK");
-                    return;
-                }
-
-                if (MessageEntry.Text == "")
-                {
-                    await DisplayAlert("", "Message not entered", "OK");
-                    return; 
-                }
+                await DisplayAlert("", "Template Name not entered", "OK");
+                return;
             }
-            else
+
+            if (MessageEntry.Text == "")
+            {
+                await DisplayAlert("", "Message not entered", "OK");
+                return; 
+            }
+
+            if (TemplateRec == null)
             {
                 TemplateRec = new SMS_Templates();
             }

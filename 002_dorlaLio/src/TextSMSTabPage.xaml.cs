@@ -13,7 +13,7 @@ namespace dorlaLio
     public partial class TextSMSTabPage : ContentPage
     {
         private ObservableCollection<ListItemCollection> list;
-        private List<Contact_Mob> listNew;
+        private List<Contact_Mob> listNew = new List<Contact_Mob>();
         ObservableCollection<GroupedModel> GroupContacts = new ObservableCollection<GroupedModel>();
         bool IsTextChanged;
         int cCount = 0;
@@ -51,9 +51,10 @@ namespace dorlaLio
         private void SelectAll()
         {
             bool s = true;
-            // The icon of the first toolbar item records the current state. "select.png" means the
-            // next tap selects everything, and the icon flips to "deselect.png". Toolbar order
-            // matters, because "All" must stay at index 0.
+            // The icon of the first toolbar item records the current state. The list opens with its
+            // valid contacts selected, so while it shows "select.png" the next tap clears them and
+            // the icon flips to "deselect.png". Toolbar order matters, because "All" must stay at
+            // index 0.
             if ((string)ToolbarItems[0].Icon == "select.png")
             {
                 ToolbarItems[0].Icon = "deselect.png";
@@ -270,9 +271,9 @@ namespace dorlaLio
                         return;
                     }
 
-                    // The record is found again by Mobile number, so the first of several contacts
-                    // sharing a number is the one updated.
-                    Contact_Mob SelectedLevel = listNew.Where(s => s.Mobile == SelRecord.Mobile).FirstOrDefault();
+                    // The record is found again in the list itself, so of several contacts sharing
+                    // a number the toggled one is updated.
+                    Contact_Mob SelectedLevel = listNew.Where(s => s == SelRecord).FirstOrDefault();
 
                     if(SelectedLevel != null)
                     {

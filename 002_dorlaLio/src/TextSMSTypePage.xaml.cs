@@ -77,9 +77,10 @@ namespace dorlaLio
         
         void SetupListNew()
         {
-            // This is the shared upload list itself, not a copy, so ticks made here are what the
+            // Without search text this is the shared upload list itself, not a copy; a search
+            // keeps the matching entries of it. Either way ticks made here are what the
             // contact-book step receives.
-            listNew = Constants.UploadContacts;
+            listNew = ListItemCollection.GetContactsData("", SearchEntry.Text);
             dgrid.ItemsSource = null;
             dgrid.ItemsSource = listNew;
             cCount = Constants.UploadContacts.Count;
@@ -127,9 +128,9 @@ namespace dorlaLio
                         return;
                     }
 
-                    // The match is by number, so with duplicate numbers only the first matching
-                    // entry gets the new value.
-                    var Client = listNew.Where(s => s.Mobile == SelRecord.Mobile).FirstOrDefault();
+                    // The match is by record, so with duplicate numbers the toggled entry gets the
+                    // new value.
+                    var Client = listNew.Where(s => s == SelRecord).FirstOrDefault();
                     if (Client != null)
                     {
                         Client.IsSelect = (sender as Switch).IsToggled;

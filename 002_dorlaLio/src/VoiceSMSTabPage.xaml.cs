@@ -16,7 +16,7 @@ namespace dorlaLio
     {
         ObservableCollection<ListItemCollection> list;
         ObservableCollection<GroupedModel> GroupContacts = new ObservableCollection<GroupedModel>();
-        List<Contact_Mob> listNew;
+        List<Contact_Mob> listNew = new List<Contact_Mob>();
         bool IsTextChanged;
         int cCount;
         int sCount;
@@ -244,9 +244,9 @@ namespace dorlaLio
                         (sender as Switch).IsToggled = false;
                         return;
                     }
-                    // The row is matched by mobile number, so when two contacts share a number
-                    // only the first one in the list gets updated.
-                    Contact_Mob ConFin = listNew.Where(s => s.Mobile == SelContact.Mobile).FirstOrDefault();
+                    // The row is matched as the same record, so when two contacts share a number
+                    // the toggled one gets updated.
+                    Contact_Mob ConFin = listNew.Where(s => s == SelContact).FirstOrDefault();
                     if (ConFin != null)
                     {
                         ConFin.IsSelect = (sender as Switch).IsToggled;

@@ -30,8 +30,8 @@ namespace dorlaLio
                     ImportButton.IsVisible = false;
                     // GroupBy counts distinct values, and contacts with a null value share one
                     // group.
-                    MobileLabel.Text = Constants.MobileContacts.GroupBy(m => m.Mobile).Count().ToString();
-                    EmailLabel.Text = Constants.MobileContacts.GroupBy(m => m.Email).Count().ToString();
+                    MobileLabel.Text = Constants.UploadContacts.GroupBy(m => m.Mobile).Count().ToString();
+                    EmailLabel.Text = Constants.UploadContacts.GroupBy(m => m.Email).Count().ToString();
                     // This expects UploadContacts to be filled whenever MobileContacts has items,
                     // as the import does.
                     int MobileC = Constants.UploadContacts.Where(u => u.IsInvalid == false).Count();
@@ -170,7 +170,9 @@ namespace dorlaLio
 
 
                             // Invalid numbers are kept too, but flagged IsInvalid and left
-                            // unselected. Contacts with a null Mobile never reach this list.
+                            // unselected. Contacts with a null Mobile never reach this list. A
+                            // valid number goes on with the country code in front.
+                            ContactRec.Mobile = Num;
                             Constants.UploadContacts.Add(ContactRec);
                         }
                     }

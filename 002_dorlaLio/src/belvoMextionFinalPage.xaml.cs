@@ -17,6 +17,8 @@ namespace dorlaLio
         int SMSReq;
         int VoiceAvail;
         int VoiceReq;
+        /// <summary>How many messages each contact's text takes once converted; 1 for English.</summary>
+        decimal ReqTime = 1;
         string IsRadio = "";
 
         public belvoMextionFinalPage()
@@ -188,8 +190,8 @@ namespace dorlaLio
 
         private async void LanguagePicker_SelectedIndexChanged(object sender, EventArgs e)
         {
-            // Overwrites the required labels but not SMSReq or VoiceReq. OnNextButtonClicked still
-            // compares the unmultiplied counts with the available balance.
+            // Overwrites the required labels but not SMSReq or VoiceReq; ReqTime keeps the factor,
+            // and OnNextButtonClicked compares the multiplied text count with the balance.
             string lang = LanguagePicker.Items[LanguagePicker.SelectedIndex];
             string oJoinChar = "";
             if (lang.ToString() != "English")
@@ -203,6 +205,7 @@ namespace dorlaLio
             // 1.0625, which rounds up to 2, so the required counts are doubled.
             decimal oRes = Convert.ToDecimal(oJoinChar.Length) / 160;
             decimal oReqTime = Math.Ceiling(oRes);
+            ReqTime = oReqTime > 1 ? oReqTime : 1;
 
             if (oReqTime > 1)
             {
@@ -229,7 +232,7 @@ namespace dorlaLio
             {
                 // The credit and sender id checks run before any upload or send, so a failed check
                 // leaves nothing sent and Constants unchanged.
-                if (SMSReq > SMSAvail)
+                if (SMSReq * ReqTime > SMSAvail)
                 {
                     await DisplayAlert("Alert", "In sufficient Text SMS credits in your account, need to buy to proceed", "OK");
                     return;
@@ -412,8 +415,8 @@ namespace dorlaLio
                 }
 
                 UserDialogs.Instance.ShowLoading("Sending", MaskType.Black);
-                // Voice sends cover only "Contacts", "Type" and "Import". For "ContactsBook",
-                // SendVoiceAsync is not called, but IsVoiceSend is still set.
+                // Voice sends cover "Contacts", "Type", "Import" and "ContactsBook", as the text
+                // sends do.
                 if (Constants.First_ContactsType == "Contacts" | Constants.First_ContactsType == "Type")
                 {
                     await App.TodoManager.SendVoiceAsync("typing"
@@ -433,6 +436,17 @@ namespace dorlaLio
                     , schDate
                     , scTime
                     , Constants.ExcelFileName
+                    , Constants.UserInfo.Emp_ID
+                    , "Mobile");
+                }
+                else if (Constants.First_ContactsType == "ContactsBook")
+                {
+                    await App.TodoManager.SendVoiceAsync("cb"
+                    , Constants.TextMessage
+                    , Constants.RecordAudioFile
+                    , schDate
+                    , scTime
+                    , Constants.ContactCategorySelected
                     , Constants.UserInfo.Emp_ID
                     , "Mobile");
                 }

@@ -82,9 +82,9 @@ namespace dorlaLio
                         String countstr = await App.TodoManager.GetExcelCountAsync(Constants.UserInfo.Agency_ID, Constants.ExcelFileName);
                         int valideOnes = 0;
                         int invalids = 0;
-                        // Always the first picker entry's code, not the selected one; throws if no
-                        // countries loaded, which the catch reports as an alert.
-                        string code = CountryPicker.Items[0].Split('|')[0].Trim();
+                        // The selected picker entry's code; throws if no countries loaded, which the
+                        // catch reports as an alert.
+                        string code = CountryPicker.Items[CountryPicker.SelectedIndex].Split('|')[0].Trim();
                         // The count reply may carry the mobile list after a backtick:
                         // "counts`num1~num2~...". Without a backtick, UploadContacts and
                         // ExcelMobiles are left from any earlier import.
@@ -121,7 +121,7 @@ namespace dorlaLio
                                         // counts as a local number starting with the code.
                                         if(t.Length>=10)
                                         {
-                                            t = code + s;
+                                            t = code + t;
                                             valideOnes += 1;
                                         }
                                         else
@@ -149,10 +149,10 @@ namespace dorlaLio
                                     }
                                 }
                                 
-                                // The stored Mobile is always the raw entry s; the prefixed t only
-                                // decides validity. IsSelect preselects valid numbers.
+                                // The stored Mobile is t, with the country code in front of a valid
+                                // number. IsSelect preselects valid numbers.
                                 Constants.UploadContacts.Add(
-                                    new Contact_Mob() { DisplayName = "Mobile", Mobile = s, IsSelect = tst, 
+                                    new Contact_Mob() { DisplayName = "Mobile", Mobile = t, IsSelect = tst, 
                                         GroupId = "", Email = "", EmailCount = 0, 
                                         EmailTypes = "", FirstName = "", hasEmail = "1", hasPhone = "1", Id = "0",
                                         LastName = "", MiddleName = "", MobileCount = 0, MobileTypes = "", RowContactId = ""
@@ -207,6 +207,7 @@ namespace dorlaLio
             }
             catch (Exception ex)
             {
+                Acr.UserDialogs.UserDialogs.Instance.HideLoading();
                 await DisplayAlert("Error", ex.Message, "OK");
             }
         }

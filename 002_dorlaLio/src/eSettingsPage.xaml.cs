@@ -71,6 +71,8 @@ namespace dorlaLio
 				IsRadio = "Business";
 				PersonalSwitch.IsToggled = false;
 			}
+			// The business grid follows this switch, also when the personal switch was already off.
+			BusinessGrid.IsVisible = BusinessSwitch.IsToggled;
 		}
 
 		void LoginScreenSwitch_Toggled (object sender, ToggledEventArgs e)

@@ -105,10 +105,18 @@ namespace dorlaLio.Tests
                 User stored = App.Database.Get_User();
                 Assert.Equal("secret", stored.Password);
                 Assert.Equal("AG001", stored.ACode);
+                Assert.Equal("AG001", stored.Agency_Code);
                 stored.IsLogin = false;
                 App.Database.Save_User(stored);
                 phone.Start();
                 Harness.WaitFor<HomePage>();
+
+                stored.Password = "wrong";
+                App.Database.Save_User(stored);
+                phone.Start();
+                var retry = Harness.WaitFor<LoginPage>();
+                Harness.Until(() => Harness.Named<Label>(retry, "messageLabel").Text == "Login failed", "automatic login failed");
+                Assert.True(Harness.Named<Entry>(retry, "passwordEntry").IsVisible && Harness.Named<Button>(retry, "LoginButton").IsVisible);
             }
         }
 
@@ -173,6 +181,9 @@ namespace dorlaLio.Tests
                 personal.IsToggled = true;
                 Assert.False(business.IsToggled);
                 Assert.False(Harness.Named<Grid>(settings, "BusinessGrid").IsVisible);
+                personal.IsToggled = false;
+                business.IsToggled = true;
+                Assert.True(Harness.Named<Grid>(settings, "BusinessGrid").IsVisible);
             }
         }
     }

@@ -174,6 +174,26 @@ namespace dorlaLio.Tests
             WaitFor<belvoMextionThirdPage>();
         }
 
+        /// <summary>From the category page, Back to the list tab of the given type, and "All" there.</summary>
+        public static T BackToListAll<T>() where T : Page
+        {
+            Tap(WaitFor<belvoMextionContactsCBookPage>(), "BackButton");
+            WaitFor<belvoMextionSecondPage>();
+            var list = Tab<T>();
+            Toolbar(list, "All");
+            return list;
+        }
+
+        /// <summary>Contact book page: every category, then Next to the message page.</summary>
+        public static void AllCategories()
+        {
+            var book = WaitFor<belvoMextionContactBookPage>();
+            Until(() => Named<ListView>(book, "lstView").ItemsSource != null, "categories loaded");
+            Toolbar(book, "All");
+            Tap(book, "NextButton");
+            WaitFor<belvoMextionThirdPage>();
+        }
+
         public static void Message(string text)
         {
             var message = Tab<TextSMS3TabPage>();

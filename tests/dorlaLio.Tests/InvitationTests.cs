@@ -122,7 +122,7 @@ namespace dorlaLio.Tests
                 Harness.Send("Text SMS messages send successfully");
 
                 var sent = LastSent();
-                Assert.Equal(new[] { "9812300002 Send" }, Numbers(sent));
+                Assert.Equal(new[] { "919812300002 Send" }, Numbers(sent));
                 Assert.Equal("BELVOM", sent.SenderID);
                 Assert.Contains(Harness.Await(App.TodoManager.GetSMSTemplatesAsync(1)), t => t.TemplateName == "Sunday");
                 Assert.Equal("4", Harness.Await(App.TodoManager.GetContactCountAsync(1, "7")).Trim('"'));
@@ -176,6 +176,7 @@ namespace dorlaLio.Tests
                 Harness.TapText(typed, "OK");
                 Assert.Equal("1/1", Harness.Named<Label>(typed, "ContactsLabel").Text);
                 Harness.Tap(typed, "NextButton");
+                Harness.Tap(Harness.BackToListAll<TextSMSTabPage>(), "NextButton");
                 Harness.NewCategory("Neighbours");
                 Harness.Message("Welcome party");
                 Harness.Send("Text SMS messages send successfully");
@@ -209,6 +210,10 @@ namespace dorlaLio.Tests
                 Harness.WaitAlert("Excel file not selected");
 
                 Environment.SetEnvironmentVariable(Plugin.FilePicker.FilePickerImplementation.PickFileVariable, file);
+                Harness.Named<Picker>(import, "CountryPicker").SelectedIndex = 1;
+                Harness.Tap(import, "ImportButton");
+                Harness.Until(() => Harness.Named<Label>(import, "MobileValidsLabel").Text == "Valid Numbers: 1,  Invalid Numbers: 2", "checked against the picked country");
+                Harness.Named<Picker>(import, "CountryPicker").SelectedIndex = 0;
                 Harness.Tap(import, "ImportButton");
                 Harness.Until(() => Harness.Named<Label>(import, "MobileValidsLabel").Text == "Valid Numbers: 2,  Invalid Numbers: 1", "workbook imported");
                 Environment.SetEnvironmentVariable(Plugin.FilePicker.FilePickerImplementation.PickFileVariable, null);
@@ -219,7 +224,20 @@ namespace dorlaLio.Tests
                 Harness.NewCategory("Guests");
                 Harness.Message("See you there");
                 Harness.Send("Text SMS messages send successfully");
-                Assert.Equal(new[] { "919812311111 Send", "9812322222 Send" }, Numbers(LastSent()));
+                Assert.Equal(new[] { "919812311111 Send", "919812322222 Send" }, Numbers(LastSent()));
+
+                string api = Constants.Url;
+                Constants.Url = phone.ServerUrl + "/missing/";
+                Harness.Invite(new[] { "SMSSwitch" }, "ByImportSwitch");
+                var again = Harness.WaitFor<belvoMextionImportPage>();
+                Harness.Until(() => !Harness.Loading, "countries failed to load");
+                Constants.Url = api;
+                int alerts = Phone.Alerts.Count;
+                Environment.SetEnvironmentVariable(Plugin.FilePicker.FilePickerImplementation.PickFileVariable, file);
+                Harness.Tap(again, "ImportButton");
+                Harness.Until(() => Phone.Alerts.Count > alerts, "import error shown");
+                Environment.SetEnvironmentVariable(Plugin.FilePicker.FilePickerImplementation.PickFileVariable, null);
+                Assert.False(Harness.Loading);
             }
             File.Delete(file);
         }
@@ -231,7 +249,8 @@ namespace dorlaLio.Tests
             {
                 phone.LogIn();
                 Harness.TypeNumbers(new[] { "VoiceSwitch" }, "919811122244");
-                Harness.NewCategory("Callers");
+                Harness.Tap(Harness.BackToListAll<VoiceSMSTabPage>(), "NextButton");
+                Harness.WaitFor<belvoMextionThirdPage>();
 
                 var voice = Harness.Tab<VoiceSMS3TabPage>();
                 Assert.Single(((TabbedPage)Harness.Shown).Children);
@@ -264,6 +283,14 @@ namespace dorlaLio.Tests
                 Assert.Equal(audio, sent.SenderID);
                 Assert.Equal(new[] { "919811122244 Send" }, Numbers(sent));
                 Assert.Equal("49|1", Harness.Await(App.TodoManager.GetVoiceBalanceAsync(1)).Trim('"'));
+
+                Phone.Alerts.Clear();
+                Harness.Invite(new[] { "VoiceSwitch" }, "ByContactBookSwitch");
+                Harness.AllCategories();
+                Harness.Tap(Harness.Tab<VoiceSMS3TabPage>(), "NextButton");
+                Harness.Send("Voice SMS messages send successfully", pickSender: false);
+                Assert.Equal(4, Numbers(LastSent()).Length);
+                Assert.Equal("45|5", Harness.Await(App.TodoManager.GetVoiceBalanceAsync(1)).Trim('"'));
             }
         }
     }

@@ -79,6 +79,10 @@ namespace dorlaLio.Tests
                 Harness.Until(() => grid.RowCount == 1, "templates loaded");
 
                 Harness.Toolbar(page, "New");
+                Harness.TapText(page, "OK");
+                Harness.WaitAlert("Template Name not entered");
+                Phone.Alerts.Clear();
+                Harness.Toolbar(page, "New");
                 Harness.Named<Entry>(page, "TemplateName").Text = "Birthday";
                 Harness.Named<Editor>(page, "MessageEntry").Text = "Cake at five";
                 Harness.TapText(page, "OK");
@@ -120,6 +124,9 @@ namespace dorlaLio.Tests
                 Harness.Named<Entry>(recharge, "smscreditsEntry").Text = "100";
                 Harness.Named<Entry>(recharge, "voicecreditsEntry").Text = "10";
                 Assert.Equal("25.00", Harness.Named<Entry>(recharge, "amountEntry").Text);
+                Harness.Named<Entry>(recharge, "voicecreditsEntry").Text = "1.5";
+                Assert.Equal("20.00", Harness.Named<Entry>(recharge, "amountEntry").Text);
+                Harness.Named<Entry>(recharge, "voicecreditsEntry").Text = "10";
 
                 Harness.Tap(recharge, "PayButton");
                 Harness.Until(() => Phone.Alerts.Any(a => a.StartsWith("Payment transaction")), "payment status shown");

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using PhoneHost;
 using Xamarin.Forms;
 using Xunit;
@@ -27,6 +28,17 @@ namespace dorlaLio.Tests
         }
 
         [Fact]
+        public void FrameBoxPage_ShowsAFramedRowForEachColour()
+        {
+            using (new Harness())
+            {
+                var page = new FrameBoxPage();
+                Assert.Equal(4, Harness.All<Frame>(page).Count());
+                Assert.Contains(Harness.All<Label>(page), l => l.Text == "FF-00-00");
+            }
+        }
+
+        [Fact]
         public void FinalPage_RefusesASendWithTooFewCredits()
         {
             using (var phone = new Harness())
@@ -40,6 +52,19 @@ namespace dorlaLio.Tests
                 Harness.Tap(final, "NextButton");
                 Harness.WaitAlert("In sufficient Text SMS credits in your account, need to buy to proceed");
                 Assert.IsType<belvoMextionFinalPage>(Harness.Shown);
+
+                Phone.Alerts.Clear();
+                phone.LogIn();
+                Harness.Invite(new[] { "SMSSwitch" }, "ByContactBookSwitch");
+                Harness.AllCategories();
+                Harness.Message(new string('a', 5001));
+                var hindi = Harness.WaitFor<belvoMextionFinalPage>();
+                Harness.Until(() => Harness.Named<Label>(hindi, "TextSMSReqLabel").Text == "4" && Harness.Named<Picker>(hindi, "SenderIdPicker").Items.Count > 0, "balance loaded");
+                Harness.Named<Picker>(hindi, "LanguagePicker").SelectedIndex = 1;
+                Harness.Until(() => Harness.Named<Label>(hindi, "TextSMSReqLabel").Text == "504", "four contacts of 126 messages each");
+                Harness.Named<Picker>(hindi, "SenderIdPicker").SelectedIndex = 0;
+                Harness.Tap(hindi, "NextButton");
+                Harness.WaitAlert("In sufficient Text SMS credits in your account, need to buy to proceed");
             }
         }
     }
