@@ -39,7 +39,7 @@ namespace dorlaLio
             {
                 // Selecting index 0 raises LanguagePicker_SelectedIndexChanged. That can run
                 // before GetBalance has set SMSReq and VoiceReq, and in that case the labels are
-                // written with 0.
+                // written with 0 until GetBalance writes them again with ReqTime.
                 LanguagePicker.SelectedIndex = 0;
             }
         }
@@ -64,12 +64,12 @@ namespace dorlaLio
                     // "Contacts" and "Type" count the same way as "Import": one credit for each
                     // selected contact.
                     SMSReq = Constants.UploadContacts.Where(m => m.IsSelect == true).Count();
-                    TextSMSReqLabel.Text = SMSReq.ToString();
+                    TextSMSReqLabel.Text = (SMSReq * ReqTime).ToString();
                 }
                 else if (Constants.First_ContactsType == "Import")
                 {
                     SMSReq = Constants.UploadContacts.Where(m => m.IsSelect == true).Count();
-                    TextSMSReqLabel.Text = SMSReq.ToString();
+                    TextSMSReqLabel.Text = (SMSReq * ReqTime).ToString();
                 }
                 else if (Constants.First_ContactsType == "ContactsBook")
                 {
@@ -79,7 +79,7 @@ namespace dorlaLio
                     // non-numeric text.
                     oSMSReq = oSMSReq.Replace('"', ' ');
                     SMSReq = Convert.ToInt32(oSMSReq.Trim());
-                    TextSMSReqLabel.Text = SMSReq.ToString();
+                    TextSMSReqLabel.Text = (SMSReq * ReqTime).ToString();
                 }
 
                 List<SenderIDs> lstIds = await App.TodoManager.GetSenderIdsAsync(Constants.UserInfo.Emp_ID);
@@ -115,19 +115,19 @@ namespace dorlaLio
                 if (Constants.First_ContactsType == "Contacts" | Constants.First_ContactsType == "Type")
                 {
                     VoiceReq = Constants.UploadContacts.Where(m => m.IsSelect == true).Count();
-                    VoiceSMSReqLabel.Text = VoiceReq.ToString();
+                    VoiceSMSReqLabel.Text = (VoiceReq * ReqTime).ToString();
                 }
                 else if (Constants.First_ContactsType == "Import")
                 {
                     VoiceReq = Constants.UploadContacts.Where(m => m.IsSelect == true).Count();
-                    VoiceSMSReqLabel.Text = VoiceReq.ToString();
+                    VoiceSMSReqLabel.Text = (VoiceReq * ReqTime).ToString();
                 }
                 else if (Constants.First_ContactsType == "ContactsBook")
                 {
                     string oVoiceReq = await App.TodoManager.GetContactCountAsync(Constants.UserInfo.Emp_ID, Constants.ContactCategorySelected);
                     oVoiceReq = oVoiceReq.Replace('"', ' ');
                     VoiceReq = Convert.ToInt32(oVoiceReq.Trim());
-                    VoiceSMSReqLabel.Text = VoiceReq.ToString();
+                    VoiceSMSReqLabel.Text = (VoiceReq * ReqTime).ToString();
                 }
             }
             else
@@ -137,7 +137,7 @@ namespace dorlaLio
                 VoiceSMSAvailLabel.IsVisible = false;
             }
 
-            if (!Constants.First_InvitationType.Contains("Voice"))
+            if (!Constants.First_InvitationType.Contains("Email"))
             {
                 EmailLabel.IsVisible = false;
                 EmailReqLabel.IsVisible = false;
@@ -466,17 +466,16 @@ namespace dorlaLio
             Constants.ExcelMobiles = "";
             Constants.ExcelFileName = "";
 
-            // When both were sent, the combined alert appears first. The single SMS and voice
-            // alerts and the navigation below still run afterwards, because each block is a
-            // separate if.
-            if ((IsSMSSend == true) & (IsVoiceSend == true))
+            // When both were sent and the text reply is a success, only the combined alert
+            // appears. Otherwise the single SMS alert, or else the voice alert, is shown.
+            if ((IsSMSSend == true) & (IsVoiceSend == true) && SMS_Result.StartsWith("Transaction Successful"))
             {
                 await DisplayAlert("Alert", "Text SMS & Voice SMS messages send successfully", "OK");
                 NewMainPagePage owner = (NewMainPagePage)Application.Current.MainPage;
                 owner.NavigateTo(new HomePage());
             }
 
-            if (IsSMSSend == true)
+            else if (IsSMSSend == true)
             {
                 // Only a reply starting with "Transaction Successful" shows the success text. Any
                 // other reply is shown to the user as it is.
@@ -492,7 +491,7 @@ namespace dorlaLio
                 owner.NavigateTo(new HomePage());
             }
 
-            if (IsVoiceSend == true)
+            else if (IsVoiceSend == true)
             {
                 await DisplayAlert("Alert", "Voice SMS messages send successfully", "OK");
                 NewMainPagePage owner = (NewMainPagePage)Application.Current.MainPage;

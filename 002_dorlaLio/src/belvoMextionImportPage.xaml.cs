@@ -72,7 +72,7 @@ namespace dorlaLio
                     model.ptype = "";
 
                     if (model.FileName == "")
-                        model.FileName = pickedFile.DataArray.Length.ToString() + ".xslx";
+                        model.FileName = pickedFile.DataArray.Length.ToString() + ".xlsx";
 
                     FileMast rtn = await App.TodoManager.SaveExcelAsync(model);
                     if (rtn != null)
@@ -87,7 +87,9 @@ namespace dorlaLio
                         string code = CountryPicker.Items[CountryPicker.SelectedIndex].Split('|')[0].Trim();
                         // The count reply may carry the mobile list after a backtick:
                         // "counts`num1~num2~...". Without a backtick, UploadContacts and
-                        // ExcelMobiles are left from any earlier import.
+                        // ExcelMobiles stay empty, so nothing is left from an earlier import.
+                        Constants.UploadContacts = new List<Contact_Mob>();
+                        Constants.ExcelMobiles = "";
                         if (countstr.Contains("`"))
                         {
                             Constants.ExcelMobiles = countstr.Split('`')[1];
