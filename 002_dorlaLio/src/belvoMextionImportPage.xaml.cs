@@ -87,9 +87,7 @@ namespace dorlaLio
                         string code = CountryPicker.Items[CountryPicker.SelectedIndex].Split('|')[0].Trim();
                         // The count reply may carry the mobile list after a backtick:
                         // "counts`num1~num2~...". Without a backtick, UploadContacts and
-                        // ExcelMobiles stay empty, so nothing is left from an earlier import.
-                        Constants.UploadContacts = new List<Contact_Mob>();
-                        Constants.ExcelMobiles = "";
+                        // ExcelMobiles are emptied, so nothing is left from an earlier import.
                         if (countstr.Contains("`"))
                         {
                             Constants.ExcelMobiles = countstr.Split('`')[1];
@@ -162,6 +160,11 @@ namespace dorlaLio
                                 // MConts is built but not read after the loop.
                                 MConts = MConts + s + "\n";
                             }
+                        }
+                        else
+                        {
+                            Constants.UploadContacts = new List<Contact_Mob>();
+                            Constants.ExcelMobiles = "";
                         }
 
                         
