@@ -116,7 +116,11 @@ namespace dorlaLio.Tests
                 phone.Start();
                 var retry = Harness.WaitFor<LoginPage>();
                 Harness.Until(() => Harness.Named<Label>(retry, "messageLabel").Text == "Login failed", "automatic login failed");
-                Assert.True(Harness.Named<Entry>(retry, "passwordEntry").IsVisible && Harness.Named<Button>(retry, "LoginButton").IsVisible);
+                foreach (string name in new[] { "rememberGrid", "agentcodeLabel", "usernameLabel", "passwordLabel", "agentcodeEntry", "usernameEntry", "passwordEntry", "LoginButton", "ForgotLayout" })
+                    Assert.True(Harness.Named<VisualElement>(retry, name).IsVisible, name);
+                Harness.Named<Entry>(retry, "passwordEntry").Text = "secret";
+                Harness.Tap(retry, "LoginButton");
+                Harness.WaitFor<HomePage>();
             }
         }
 
