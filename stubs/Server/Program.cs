@@ -1,4 +1,4 @@
-// Stand-in for the app's backend (the routes that 002_dorlaLio's RestService calls) and for the
+// Stand-in for the app's backend (the routes that dorlaLio's RestService calls) and for the
 // payment gateway (RSA key and transaction routes), which can't be had here. Data lives in
 // memory, seeded from seed.json; every reply is computed from it and from the request. No SMS,
 // voice call or payment really happens: numbers get the status known without a carrier, and the
