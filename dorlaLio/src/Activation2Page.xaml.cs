@@ -46,7 +46,7 @@ namespace dorlaLio
 
             UserDialogs.Instance.HideLoading();
 
-            result = result.Replace('"', (char)32);
+            result = result.Replace('"', ' ');
 
             result = result.Trim();
 

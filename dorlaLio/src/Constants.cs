@@ -80,8 +80,8 @@ namespace dorlaLio
         /// </summary>
         public static DateTime GetDate(string DateStr)
         {
-            var _with1 = DateStr.Split('-');
-            return new DateTime(Convert.ToInt32(_with1[2]), Convert.ToInt32(_with1[1]), Convert.ToInt32(_with1[0]));
+            var parts = DateStr.Split('-');
+            return new DateTime(Convert.ToInt32(parts[2]), Convert.ToInt32(parts[1]), Convert.ToInt32(parts[0]));
         }
 
         public static bool Validate_Mobile(string Mobile)

@@ -88,7 +88,7 @@ namespace dorlaLio
 			if (emailcreditsEntry.Text != "") { int.TryParse(emailcreditsEntry.Text, out emailcredits); }
 
 			// Example: 100 SMS at 0.20, 10 voice at 0.50 and no email give 20 + 5 + 0 = 25.
-			amount = ((smscredits) * (PriceListRecord.SMS_Credit_Val)) + ((voicecredits) * (PriceListRecord.Voice_Credit_Val)) + ((emailcredits) * (PriceListRecord.Email_Credit_Val));
+			amount = smscredits * PriceListRecord.SMS_Credit_Val + voicecredits * PriceListRecord.Voice_Credit_Val + emailcredits * PriceListRecord.Email_Credit_Val;
 			amountEntry.Text = amount.ToString();
 		}
 		/// <summary>

@@ -55,7 +55,7 @@ namespace dorlaLio
             // valid contacts selected, so while it shows "select.png" the next tap clears them and
             // the icon flips to "deselect.png". Toolbar order matters, because "All" must stay at
             // index 0.
-            if ((string)ToolbarItems[0].Icon == "select.png")
+            if (ToolbarItems[0].Icon == "select.png")
             {
                 ToolbarItems[0].Icon = "deselect.png";
                 s = false;

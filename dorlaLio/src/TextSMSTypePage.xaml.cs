@@ -33,7 +33,7 @@ namespace dorlaLio
             bool Selectstatus = true;
             // The icon doubles as the toggle state: while it shows select.png a tap clears every
             // tick and swaps to deselect.png, and the next tap ticks them all again.
-            if ((string)ToolbarItems[0].Icon == "select.png")
+            if (ToolbarItems[0].Icon == "select.png")
             {
                 ToolbarItems[0].Icon = "deselect.png";
                 Selectstatus = false;

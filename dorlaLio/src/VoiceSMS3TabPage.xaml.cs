@@ -77,7 +77,7 @@ namespace dorlaLio
             {
                 // The picked bytes go to the platform audio service, which returns the path to
                 // use, in the same "path|duration" form as recording.
-                string RecordAudioFile = DependencyService.Get<IPlayAudio>().PlayAudioTrack((file.DataArray));
+                string RecordAudioFile = DependencyService.Get<IPlayAudio>().PlayAudioTrack(file.DataArray);
 
                 if (RecordAudioFile != null)
                 {

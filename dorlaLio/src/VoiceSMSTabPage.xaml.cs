@@ -236,17 +236,16 @@ namespace dorlaLio
                 Contact_Mob SelRecord = grdCellData.Source as Contact_Mob;
                 if (SelRecord != null)
                 {
-                    Contact_Mob SelContact = SelRecord as Contact_Mob;
                     // An invalid contact can't be picked. The switch is forced back off, and the
                     // method returns before the counter is touched.
-                    if (SelContact.IsInvalid)
+                    if (SelRecord.IsInvalid)
                     {
                         (sender as Switch).IsToggled = false;
                         return;
                     }
                     // The row is matched as the same record, so when two contacts share a number
                     // the toggled one gets updated.
-                    Contact_Mob ConFin = listNew.Where(s => s == SelContact).FirstOrDefault();
+                    Contact_Mob ConFin = listNew.Where(s => s == SelRecord).FirstOrDefault();
                     if (ConFin != null)
                     {
                         ConFin.IsSelect = (sender as Switch).IsToggled;

@@ -25,7 +25,7 @@ namespace dorlaLio
             Boolean chkvalue =true;
             // The icon name is the only select-all state. It starts as "deselect.png", so the
             // first tap checks every row.
-            if((string)ToolbarItems[0].Icon == "select.png")
+            if(ToolbarItems[0].Icon == "select.png")
             {
                 ToolbarItems[0].Icon = "deselect.png";
                 chkvalue = false;

@@ -55,7 +55,7 @@ namespace dorlaLio
                     // Drops the first and last character of the reply, then takes the part before
                     // the first '|'. For example, "\"120|5\"" yields 120. If parsing fails,
                     // SMSAvail becomes 0, and the label shows 0.
-                    Int32.TryParse(oSMSBal.Substring(1, oSMSBal.Length - 2).Split('|')[0].ToString(), out SMSAvail);
+                    Int32.TryParse(oSMSBal.Substring(1, oSMSBal.Length - 2).Split('|')[0], out SMSAvail);
                     TextSMSAvailLabel.Text = SMSAvail.ToString();
                 }
 
@@ -108,7 +108,7 @@ namespace dorlaLio
                 {
                     // Same parsing as the text balance: strip the outer characters, then take the
                     // first '|' field. A value that cannot be parsed leaves VoiceAvail at 0.
-                    Int32.TryParse(oVoiceBal.Substring(1, oVoiceBal.Length - 2).Split('|')[0].ToString(), out VoiceAvail);
+                    Int32.TryParse(oVoiceBal.Substring(1, oVoiceBal.Length - 2).Split('|')[0], out VoiceAvail);
                     VoiceSMSAvailLabel.Text = VoiceAvail.ToString();
                 }
 
@@ -194,7 +194,7 @@ namespace dorlaLio
             // and OnNextButtonClicked compares the multiplied text count with the balance.
             string lang = LanguagePicker.Items[LanguagePicker.SelectedIndex];
             string oJoinChar = "";
-            if (lang.ToString() != "English")
+            if (lang != "English")
             {
                 oJoinChar = await App.TodoManager.GetUnicodeSMSAsync(lang, Constants.TextMessage);
                 oJoinChar = oJoinChar.Replace('"', ' ').Trim();
@@ -325,7 +325,7 @@ namespace dorlaLio
                 string lang = LanguagePicker.Items[LanguagePicker.SelectedIndex];
                 UserDialogs.Instance.ShowLoading("Sending", MaskType.Black);
 
-                if (lang.ToString() != "English")
+                if (lang != "English")
                 {
                     // This replaces Constants.TextMessage with the converted text, so the voice
                     // send below receives the converted message as well.
