@@ -34,9 +34,9 @@ namespace dorlaLio
 			{
                 // Expects the running app's main page to already be a NewMainPagePage, whose
                 // Detail is replaced here.
-                HomePage M = new HomePage();
-                (CurrentApp.MainPage as NewMainPagePage).Detail = M;
-                M.RaiseAlert();
+                HomePage home = new HomePage();
+                (CurrentApp.MainPage as NewMainPagePage).Detail = home;
+                home.RaiseAlert();
             }
         }
 

@@ -20,7 +20,7 @@ namespace dorlaLio
             };
             View = grid;
 
-            Checkbox cbCust = new Checkbox
+            Checkbox cbCountry = new Checkbox
             {
                 VerticalOptions = LayoutOptions.Center,
                 HorizontalOptions = LayoutOptions.Center,
@@ -39,10 +39,10 @@ namespace dorlaLio
             // item's IsChecked.
             countryLbl.SetBinding(Label.TextProperty, new Binding("country_code"));
             // Establish bindings
-            cbCust.SetBinding(Checkbox.IsCheckedProperty, "IsChecked", BindingMode.TwoWay);
+            cbCountry.SetBinding(Checkbox.IsCheckedProperty, "IsChecked", BindingMode.TwoWay);
 
             // The arguments are the column first, then the row.
-            grid.Children.Add(cbCust, 1, 0);
+            grid.Children.Add(cbCountry, 1, 0);
             grid.Children.Add(countryLbl, 0, 0);
         }
     }

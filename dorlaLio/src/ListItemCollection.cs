@@ -103,10 +103,10 @@ namespace dorlaLio
             // contact lists.
             foreach (Contact_Mob ContactRec in ContactList)
             {
-                ListItemValue agitem = contact.Where(l => l.Mobile == ContactRec.Mobile).FirstOrDefault();
+                ListItemValue sameMobile = contact.Where(l => l.Mobile == ContactRec.Mobile).FirstOrDefault();
                 // The first contact seen with a mobile number wins; later ones with the same
                 // number are dropped.
-                if (agitem == null)
+                if (sameMobile == null)
                 {
                     contact.Add(new ListItemValue(ContactRec));
                 }

@@ -30,22 +30,22 @@ namespace dorlaLio
 			checkBox.SetBinding (Checkbox.IsCheckedProperty, new Binding ("IsChecked"));
 			checkBox.Checked+=CheckBox_Checked;
 
-			var nameHeb = new Label()
+			var displayName = new Label()
 			{
 				HorizontalOptions = LayoutOptions.Start,
 				VerticalOptions = LayoutOptions.Center
 			};
-			nameHeb.SetBinding(Label.TextProperty, new Binding("DisplayName"));
+			displayName.SetBinding(Label.TextProperty, new Binding("DisplayName"));
 
-			var nameEng = new Label()
+			var mobile = new Label()
 			{
 				HorizontalOptions = LayoutOptions.Start,
 				VerticalOptions = LayoutOptions.Center
 			};
-			nameEng.SetBinding(Label.TextProperty, new Binding("Mobile"));
+			mobile.SetBinding(Label.TextProperty, new Binding("Mobile"));
 			grid.Children.Add (checkBox, 1, 0);
-			grid.Children.Add (nameHeb, 2, 0);
-			grid.Children.Add (nameEng, 2, 1);
+			grid.Children.Add (displayName, 2, 0);
+			grid.Children.Add (mobile, 2, 1);
 		}
 
 		void CheckBox_Checked (object sender, EventArgs e)
@@ -68,17 +68,15 @@ namespace dorlaLio
 							// ClassId holds "checked/total". For example, "2/10" becomes "3/10" on
 							// tick. Without a '/' or with non-numeric parts, the conversion
 							// throws.
-							var ClassIdSplit = listView.ClassId;
-
-							int checkedCount = Convert.ToInt32(ClassIdSplit.Split ('/') [0]);
-							int totalCound = Convert.ToInt32(ClassIdSplit.Split ('/') [1]);
+							int checkedCount = Convert.ToInt32(listView.ClassId.Split ('/') [0]);
+							int totalCount = Convert.ToInt32(listView.ClassId.Split ('/') [1]);
 
 							if (!checkBox.IsChecked) {
 								checkedCount--;
 							} else {
 								checkedCount++;
 							}
-							listView.ClassId = checkedCount.ToString() + '/' + totalCound.ToString();
+							listView.ClassId = checkedCount.ToString() + '/' + totalCount.ToString();
 						}
 
 					}

@@ -30,10 +30,10 @@ namespace dorlaLio
                 TemplateName.Focus();
             }));
 
-            GetSMSCampaigns();
+            GetSMSTemplates();
         }
 
-        async void GetSMSCampaigns()
+        async void GetSMSTemplates()
         {
             Acr.UserDialogs.UserDialogs.Instance.ShowLoading("Loading", Acr.UserDialogs.MaskType.Clear);
             SMSList = await App.TodoManager.GetSMSTemplatesAsync(Constants.UserInfo.Emp_ID);
@@ -97,7 +97,7 @@ namespace dorlaLio
             {
                 // Not awaited, so the popup closes and the fields clear while the reload is still
                 // running.
-                GetSMSCampaigns();
+                GetSMSTemplates();
             }
 
             overlay.IsVisible = false;

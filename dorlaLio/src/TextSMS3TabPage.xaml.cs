@@ -26,8 +26,8 @@ namespace dorlaLio
         /// </summary>
         async void SMSTemplates()
         {           
-            var tasks = await App.TodoManager.GetSMSTemplatesAsync(Constants.UserInfo.Emp_ID);
-            TemplatePicker.ItemsSource = tasks;
+            var templates = await App.TodoManager.GetSMSTemplatesAsync(Constants.UserInfo.Emp_ID);
+            TemplatePicker.ItemsSource = templates;
         }
 
 

@@ -209,27 +209,27 @@ namespace dorlaLio
             string Keyword = "All";
             Keyword = SearchEntry.Text;
 
-            ObservableCollection<ListItemCollection> ll = new ObservableCollection<ListItemCollection>();
+            ObservableCollection<ListItemCollection> groups = new ObservableCollection<ListItemCollection>();
             foreach (var item in ListItemCollection.GetSortedData(CategoryType, Keyword))
             {
                 // Groups are matched case-insensitively on Label, so "a" and "A" fall into one
                 // group titled "A".
-                ListItemCollection bb = ll.FirstOrDefault(g => g.Title.ToUpper() == item.Label.ToUpper());
+                ListItemCollection group = groups.FirstOrDefault(g => g.Title.ToUpper() == item.Label.ToUpper());
 
-                if (bb == null)
+                if (group == null)
                 {
-                    bb = new ListItemCollection(item.Label.ToUpper());
-                    bb.Add(item);
-                    ll.Add(bb);
+                    group = new ListItemCollection(item.Label.ToUpper());
+                    group.Add(item);
+                    groups.Add(group);
                 }
                 else
                 {
-                    bb.Add(item);
+                    group.Add(item);
                 }
             }
 
             ContactsLabel.Text = sCount.ToString() + "/" + cCount.ToString();
-            return ll;
+            return groups;
         }
 
         private async void OnBackButtonClicked(object sender, EventArgs e)
@@ -273,11 +273,11 @@ namespace dorlaLio
 
                     // The record is found again in the list itself, so of several contacts sharing
                     // a number the toggled one is updated.
-                    Contact_Mob SelectedLevel = listNew.Where(s => s == SelRecord).FirstOrDefault();
+                    Contact_Mob SelectedContact = listNew.Where(s => s == SelRecord).FirstOrDefault();
 
-                    if(SelectedLevel != null)
+                    if(SelectedContact != null)
                     {
-                        SelectedLevel.IsSelect = (sender as Switch).IsToggled;
+                        SelectedContact.IsSelect = (sender as Switch).IsToggled;
 
                         cCount = Constants.UploadContacts.Count;
                         sCount = listNew.Where(m => m.IsSelect == true).Count();

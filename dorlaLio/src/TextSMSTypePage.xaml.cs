@@ -130,10 +130,10 @@ namespace dorlaLio
 
                     // The match is by record, so with duplicate numbers the toggled entry gets the
                     // new value.
-                    var Client = listNew.Where(s => s == SelRecord).FirstOrDefault();
-                    if (Client != null)
+                    var SelectedContact = listNew.Where(s => s == SelRecord).FirstOrDefault();
+                    if (SelectedContact != null)
                     {
-                        Client.IsSelect = (sender as Switch).IsToggled;
+                        SelectedContact.IsSelect = (sender as Switch).IsToggled;
                         cCount = Constants.UploadContacts.Count;
                         sCount = listNew.Where(m => m.IsSelect == true).Count();
                         ContactsLabel.Text = sCount.ToString() + "/" + cCount.ToString();

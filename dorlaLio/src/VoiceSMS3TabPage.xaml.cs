@@ -49,11 +49,11 @@ namespace dorlaLio
                     // previous clip is kept and shown.
                     if (RecordAudioFile.Contains("|"))
                     {
-                        string[] ArrA = RecordAudioFile.Split('|');
-                        RecordAudioFile = ArrA[0];
+                        string[] parts = RecordAudioFile.Split('|');
+                        RecordAudioFile = parts[0];
                         // Convert.ToInt32 throws on a non-numeric duration part, which would
                         // escape this async void handler.
-                        Constants.AudioFileDuration = System.Convert.ToInt32(ArrA[1]);
+                        Constants.AudioFileDuration = System.Convert.ToInt32(parts[1]);
                     }
                     Constants.RecordAudioFile = RecordAudioFile;
                     PlayButton.IsEnabled = true;
@@ -83,9 +83,9 @@ namespace dorlaLio
                 {
                     if (RecordAudioFile.Contains("|"))
                     {
-                        string[] ArrA = RecordAudioFile.Split('|');
-                        RecordAudioFile = ArrA[0];
-                        Constants.AudioFileDuration = System.Convert.ToInt32(ArrA[1]);
+                        string[] parts = RecordAudioFile.Split('|');
+                        RecordAudioFile = parts[0];
+                        Constants.AudioFileDuration = System.Convert.ToInt32(parts[1]);
                     }
 
                     Constants.RecordAudioFile = RecordAudioFile;

@@ -186,25 +186,25 @@ namespace dorlaLio
             SearchText = SearchEntry.Text;
             List<ListItemValue> contact = ListItemCollection.GetSortedData(FilterType, SearchText);
 
-            ObservableCollection<ListItemCollection> rtrctresult = new ObservableCollection<ListItemCollection>();
+            ObservableCollection<ListItemCollection> groups = new ObservableCollection<ListItemCollection>();
 
             foreach (var item in contact)
             {
                 // Groups are keyed on the upper-cased label, so "a" and "A" land in the same
                 // group.
-                ListItemCollection holsItem = rtrctresult.FirstOrDefault(g => g.Title.ToUpper() == item.Label.ToUpper());
-                if (holsItem == null)
+                ListItemCollection group = groups.FirstOrDefault(g => g.Title.ToUpper() == item.Label.ToUpper());
+                if (group == null)
                 {
-                    holsItem = new ListItemCollection(item.Label.ToUpper());
-                    holsItem.Add(item);
-                    rtrctresult.Add(holsItem);
+                    group = new ListItemCollection(item.Label.ToUpper());
+                    group.Add(item);
+                    groups.Add(group);
                 }
-                else holsItem.Add(item);
+                else group.Add(item);
             }
 
             ContactsLabel.Text = sCount.ToString() + "/" + cCount.ToString();
 
-            return rtrctresult;
+            return groups;
         }
 
         async void OnBackButtonClicked(object sender, EventArgs e)
@@ -245,10 +245,10 @@ namespace dorlaLio
                     }
                     // The row is matched as the same record, so when two contacts share a number
                     // the toggled one gets updated.
-                    Contact_Mob ConFin = listNew.Where(s => s == SelRecord).FirstOrDefault();
-                    if (ConFin != null)
+                    Contact_Mob SelectedContact = listNew.Where(s => s == SelRecord).FirstOrDefault();
+                    if (SelectedContact != null)
                     {
-                        ConFin.IsSelect = (sender as Switch).IsToggled;
+                        SelectedContact.IsSelect = (sender as Switch).IsToggled;
                         cCount = Constants.UploadContacts.Count;
                         sCount = listNew.Where(m => m.IsSelect == true).Count();
                         ContactsLabel.Text = sCount.ToString() + "/" + cCount.ToString();

@@ -119,8 +119,8 @@ namespace dorlaLio
                         // The first contact with a given number is kept and later ones are
                         // skipped. This is a linear scan per contact, so cost grows with the
                         // square of the contact count.
-                        var EmailList = Constants.UploadContacts.Where(l => l.Mobile == ContactRec.Mobile).FirstOrDefault();
-                        if (EmailList == null)
+                        var SameMobile = Constants.UploadContacts.Where(l => l.Mobile == ContactRec.Mobile).FirstOrDefault();
+                        if (SameMobile == null)
                         {
 
                             string Num = ContactRec.Mobile;

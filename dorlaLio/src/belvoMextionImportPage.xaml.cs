@@ -40,8 +40,8 @@ namespace dorlaLio
         async void GetCountries()
         {
             Acr.UserDialogs.UserDialogs.Instance.ShowLoading("Loading", Acr.UserDialogs.MaskType.Clear);
-            var Counties = await App.TodoManager.GetCountriesAsync(Constants.UserInfo.Agency_ID);
-            foreach(Country c in Counties)
+            var Countries = await App.TodoManager.GetCountriesAsync(Constants.UserInfo.Agency_ID);
+            foreach(Country c in Countries)
             {
                 // Every returned country is marked checked; only the "code | name" text goes into
                 // the picker.
@@ -97,12 +97,12 @@ namespace dorlaLio
                             // number next to a quote can keep a space that counts toward its
                             // length.
                             MConts = MConts.Replace('"', ' ');
-                            string[] ss = MConts.Trim().Split('~');
+                            string[] numbers = MConts.Trim().Split('~');
                             MConts = "";
                             Constants.UploadContacts = new List<Contact_Mob>();
-                            foreach (string s in ss)
+                            foreach (string s in numbers)
                             {
-                                bool tst = true;
+                                bool isValid = true;
                                 string t = s;
                                 
                                 t = t.Replace("+", "");
@@ -126,7 +126,7 @@ namespace dorlaLio
                                         }
                                         else
                                         {
-                                            tst = false;
+                                            isValid = false;
                                             invalids += 1;
                                         }
                                         
@@ -144,7 +144,7 @@ namespace dorlaLio
                                     }
                                     else
                                     {
-                                        tst = false;
+                                        isValid = false;
                                         invalids += 1;
                                     }
                                 }
@@ -152,7 +152,7 @@ namespace dorlaLio
                                 // The stored Mobile is t, with the country code in front of a valid
                                 // number. IsSelect preselects valid numbers.
                                 Constants.UploadContacts.Add(
-                                    new Contact_Mob() { DisplayName = "Mobile", Mobile = t, IsSelect = tst, 
+                                    new Contact_Mob() { DisplayName = "Mobile", Mobile = t, IsSelect = isValid, 
                                         GroupId = "", Email = "", EmailCount = 0, 
                                         EmailTypes = "", FirstName = "", hasEmail = "1", hasPhone = "1", Id = "0",
                                         LastName = "", MiddleName = "", MobileCount = 0, MobileTypes = "", RowContactId = ""

@@ -110,8 +110,8 @@ namespace dorlaLio
             if (SC != null)
             {
                 UserDialogs.Instance.ShowLoading("Loading", MaskType.None);
-                List<SMS_Campaign> SSCCM = await App.TodoManager.GetSMS_CampaignMobilesAsync(SC.CampaignID);
-                foreach (SMS_Campaign o in SSCCM)
+                List<SMS_Campaign> CampaignMobiles = await App.TodoManager.GetSMS_CampaignMobilesAsync(SC.CampaignID);
+                foreach (SMS_Campaign o in CampaignMobiles)
                 {
                     o.MobileNo = "Mobile: " + o.MobileNo;
                     o.DeliveryStatus = "Status: " + o.DeliveryStatus;

@@ -23,7 +23,7 @@ namespace dorlaLio
 
 			lstView.ItemTemplate = new DataTemplate (typeof (CountryListViewWithCheckBox));
 			// Not awaited, so the constructor finishes while the countries load.
-			GetLanguages ();
+			GetCountries ();
 
 			PersonalSwitch.IsToggled = true;
 			
@@ -35,7 +35,7 @@ namespace dorlaLio
 			}
 		}
 
-		async void GetLanguages ()
+		async void GetCountries ()
 		{
 			Acr.UserDialogs.UserDialogs.Instance.ShowLoading ("Loading", Acr.UserDialogs.MaskType.Black);
 
