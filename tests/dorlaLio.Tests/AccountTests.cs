@@ -6,7 +6,7 @@ using Xunit;
 
 namespace dorlaLio.Tests
 {
-    /// <summary>Jobs 2 to 5 and 16: activation, forgotten login, login, menu and home, settings.</summary>
+    /// <summary>Activation, forgotten login, login, menu and home, settings.</summary>
     public class AccountTests
     {
         static string Otp()

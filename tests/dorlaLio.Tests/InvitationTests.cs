@@ -9,7 +9,7 @@ using Xunit;
 
 namespace dorlaLio.Tests
 {
-    /// <summary>Jobs 6 to 11: the first invitation page, and sending by each source and by voice.</summary>
+    /// <summary>The first invitation page, and sending by each source and by voice.</summary>
     public class InvitationTests
     {
         static SMS_Campaign LastSent() => Harness.Await(App.TodoManager.GetSMS_CampaignSentAsync(1)).Last();

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace dorlaLio.Tests
 {
-    /// <summary>Jobs 12 to 15: outbox, sent list, SMS templates, recharge.</summary>
+    /// <summary>Outbox, sent list, SMS templates, recharge.</summary>
     public class ListsAndPaymentTests
     {
         [Fact]

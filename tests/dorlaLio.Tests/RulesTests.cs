@@ -6,7 +6,7 @@ using Xunit;
 
 namespace dorlaLio.Tests
 {
-    /// <summary>The rules that the jobs rest on.</summary>
+    /// <summary>The rules that the pages rest on.</summary>
     public class RulesTests
     {
         [Fact]
