@@ -27,7 +27,7 @@ namespace dorlaLio
 
             View = stackMain;
 
-            var checkbox1 = new Checkbox
+            var checkBox = new Checkbox
             {
                 VerticalOptions = LayoutOptions.Center,
                 HorizontalOptions = LayoutOptions.Center,
@@ -38,7 +38,7 @@ namespace dorlaLio
 
             // TwoWay so that ticking the checkbox updates the row item's IsChecked, keeping the
             // selection in the data.
-            checkbox1.SetBinding(Checkbox.IsCheckedProperty, "IsChecked", BindingMode.TwoWay);
+            checkBox.SetBinding(Checkbox.IsCheckedProperty, "IsChecked", BindingMode.TwoWay);
 
             var lblEmp_type = new Label
             {
@@ -57,7 +57,7 @@ namespace dorlaLio
             // The checkbox occupies only row 0. Type and status stack in rows 0 and 1 of the next
             // column, so the status line sits below the type, beside empty space under the
             // checkbox.
-            grid.Children.Add(checkbox1, 1, 0);
+            grid.Children.Add(checkBox, 1, 0);
             grid.Children.Add(lblEmp_type, 2, 0);
             grid.Children.Add(lblStatus, 2, 1);
         }
