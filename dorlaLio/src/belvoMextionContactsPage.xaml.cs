@@ -119,7 +119,9 @@ namespace dorlaLio
                         // The first contact with a given number is kept and later ones are
                         // skipped. This is a linear scan per contact, so cost grows with the
                         // square of the contact count.
-                        var SameMobile = Constants.UploadContacts.Where(l => l.Mobile == ContactRec.Mobile).FirstOrDefault();
+                        // A kept number may have the country code added below, so the number
+                        // with the code in front matches it too.
+                        var SameMobile = Constants.UploadContacts.Where(l => l.Mobile == ContactRec.Mobile || l.Mobile == CCode + ContactRec.Mobile).FirstOrDefault();
                         if (SameMobile == null)
                         {
 

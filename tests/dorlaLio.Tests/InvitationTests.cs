@@ -60,7 +60,7 @@ namespace dorlaLio.Tests
             string file = Path.GetTempFileName();
             File.WriteAllText(file, "[{\"DisplayName\":\"Anil\",\"Mobile\":\"919812300001\",\"Email\":\"anil@example.com\"}," +
                 "{\"DisplayName\":\"Anil again\",\"Mobile\":\"+919812300001\"},{\"DisplayName\":\"Bina\",\"Mobile\":\"9812300002\"}," +
-                "{\"DisplayName\":\"Short\",\"Mobile\":\"12345\"}]");
+                "{\"DisplayName\":\"Short\",\"Mobile\":\"12345\"},{\"DisplayName\":\"Bina work\",\"Mobile\":\"9812300002\"}]");
             Environment.SetEnvironmentVariable(Devices.ContactsFileVariable, file);
             using (var phone = new Harness())
             {
